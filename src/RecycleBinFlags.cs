@@ -1,0 +1,6 @@
+using System;
+
+[Flags]
+public enum RecycleBinFlags : uint
+{
+}
