@@ -31,10 +31,13 @@ struct file_op {
     const char *progress_title;
 };
 
+/* '\\' separates path parts as '/' does; a trailing separator names the same folder. */
 static void to_slashes(char *path)
 {
-    for (; *path; path++)
-        if (*path == '\\') *path = '/';
+    size_t length = strlen(path);
+    for (size_t i = 0; i < length; i++)
+        if (path[i] == '\\') path[i] = '/';
+    while (length > 1 && path[length - 1] == '/') path[--length] = 0;
 }
 
 static const char *last_part(const char *path)
