@@ -70,25 +70,17 @@ static int remove_all(const char *path)
     return nftw(path, remove_entry, 16, FTW_DEPTH | FTW_PHYS);
 }
 
+static int apply_item(int function, int flags, char *item, const char *to);
+
 static int copy_all(const char *from, const char *to)
 {
     struct stat st;
     if (lstat(from, &st) != 0) return errno;
     if (S_ISDIR(st.st_mode)) {
         if (mkdir(to, st.st_mode & 07777) != 0 && errno != EEXIST) return errno;
-        DIR *dir = opendir(from);
-        if (!dir) return errno;
-        int rc = 0;
-        struct dirent *entry;
-        while (rc == 0 && (entry = readdir(dir))) {
-            if (!strcmp(entry->d_name, ".") || !strcmp(entry->d_name, "..")) continue;
-            char child_from[4096], child_to[4096];
-            snprintf(child_from, sizeof child_from, "%s/%s", from, entry->d_name);
-            snprintf(child_to, sizeof child_to, "%s/%s", to, entry->d_name);
-            rc = copy_all(child_from, child_to);
-        }
-        closedir(dir);
-        return rc;
+        char entries[4096];
+        snprintf(entries, sizeof entries, "%s/*", from);
+        return apply_item(FO_COPY, 0, entries, to);
     }
     int in = open(from, O_RDONLY);
     if (in < 0) return errno;
