@@ -62,6 +62,8 @@ public sealed class ScanSettings : ISerializable
             }
             catch (Exception)
             {
+                Current.AddDefaultFileTypes();
+                Current.AddDefaultSkipFolders();
             }
         else
         {
@@ -101,6 +103,7 @@ public sealed class ScanSettings : ISerializable
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
@@ -119,8 +122,6 @@ public sealed class ScanSettings : ISerializable
         FileTypes.Add(new FileTypeRule(StringResources.GetString(1424028470),
             StringResources.GetString(1424028488), true));
         FileTypes.Add(new FileTypeRule(StringResources.GetString(1424028474),
-            StringResources.GetString(1424028488), true));
-        FileTypes.Add(new FileTypeRule(StringResources.GetString(1424028522),
             StringResources.GetString(1424028488), true));
         FileTypes.Add(new FileTypeRule(StringResources.GetString(1424028462),
             StringResources.GetString(1424028882), true));

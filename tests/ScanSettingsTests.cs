@@ -15,7 +15,7 @@ public class ScanSettingsTests
                 settings.SkipFolders.TrueForAll(rule => rule.Folder.Length > 0)));
         });
 
-        Assert.Equal("35 5 Recycle ScanAllFiles True True", result);
+        Assert.Equal("34 5 Recycle ScanAllFiles True True", result);
     }
 
     [Fact]
@@ -34,6 +34,6 @@ public class ScanSettingsTests
             NewProcessState.Report(ScanSettings.Current.StartFolder + " " + ScanSettings.Current.FileTypes.Count + " " +
                                    ScanSettings.Current.SkipFolders.Count));
 
-        Assert.Equal("/home/user/photos 34 5", result);
+        Assert.Equal("/home/user/photos 33 5", result);
     }
 }
