@@ -35,9 +35,7 @@ public sealed class FileOperations
         else
             FileOp.Flags = 0x414;
 
-        var result = (short) SHFileOperation(ref FileOp);
-
-        return result;
+        return (short) SHFileOperation(ref FileOp);
     }
 
     public static short DeleteWithUndo(ref string strSource, bool bAllowDialog)
@@ -50,9 +48,7 @@ public sealed class FileOperations
             FileOp.Flags = 0x450;
         else
             FileOp.Flags = 0x454;
-        var result = (short) SHFileOperation(ref FileOp);
-
-        return result;
+        return (short) SHFileOperation(ref FileOp);
     }
 
 
@@ -67,9 +63,7 @@ public sealed class FileOperations
         else
             FileOp.Flags = 0x414;
 
-        var result = (short) SHFileOperation(ref FileOp);
-
-        return result;
+        return (short) SHFileOperation(ref FileOp);
     }
 
 
@@ -102,9 +96,7 @@ public sealed class FileOperations
         else
             FileOp.Flags = 0x414;
 
-        var result = (short) SHFileOperation(ref FileOp);
-
-        return result;
+        return (short) SHFileOperation(ref FileOp);
     }
 
     private struct FileOpStruct

@@ -10,7 +10,7 @@ public sealed class RecycleBin
     {
         try
         {
-            var t = SHEmptyRecycleBin(IntPtr.Zero, null, 0);
+            SHEmptyRecycleBin(IntPtr.Zero, null, 0);
         }
         catch
         {
