@@ -35,12 +35,10 @@ internal static class StringResources
             }
             else
             {
-                var count = keyLength;
-                sharedKey = rdr.ReadBytes((int) count);
+                sharedKey = rdr.ReadBytes(keyLength);
             }
 
-            AssemblyName assemblyName = callingAssembly.GetName();
-            var publicKeyToken = assemblyName.GetPublicKeyToken();
+            var publicKeyToken = callingAssembly.GetName().GetPublicKeyToken();
             if (publicKeyToken != null && publicKeyToken.Length == 0) publicKeyToken = null;
             tokenKey = publicKeyToken;
         }
@@ -55,7 +53,7 @@ internal static class StringResources
         else
         {
             var length = fixedKeyLength != -1 ? fixedKeyLength : (short) (rdr.ReadInt16() ^ -29602 ^ offset);
-            array = length == 0 ? null : rdr.ReadBytes((int) length);
+            array = length == 0 ? null : rdr.ReadBytes(length);
         }
 
         int byteCount = rdr.ReadInt32() ^ offset ^ -82705119;
