@@ -48,16 +48,15 @@ public sealed class ScanSettings : ISerializable
 
     static ScanSettings()
     {
-        Current = new ScanSettings();
         strSettingsFilename = StringResources.GetString(1424028579);
         Current = new ScanSettings();
         if (File.Exists(strSettingsFilename))
             try
             {
-                using (var inpt = File.Open(strSettingsFilename, FileMode.Open))
+                using (var input = File.Open(strSettingsFilename, FileMode.Open))
                 {
-                    var bmft = new BinaryFormatter();
-                    Current = (ScanSettings) bmft.Deserialize(inpt);
+                    var formatter = new BinaryFormatter();
+                    Current = (ScanSettings) formatter.Deserialize(input);
                 }
             }
             catch (Exception)
@@ -93,17 +92,10 @@ public sealed class ScanSettings : ISerializable
 
     public static void Save()
     {
-        try
+        using (var output = File.Open(strSettingsFilename, FileMode.Create))
         {
-            using (var outpt = File.Open(strSettingsFilename, FileMode.Create))
-            {
-                var bmft = new BinaryFormatter();
-                bmft.Serialize(outpt, Current);
-            }
-        }
-        catch (Exception)
-        {
-            throw;
+            var formatter = new BinaryFormatter();
+            formatter.Serialize(output, Current);
         }
     }
 
